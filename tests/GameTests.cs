@@ -20,6 +20,51 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void RunsMirrorsAndJumps() {
+		Run(50, "right");
+		Assert.Equal(6, At("Player").x, 2);
+		Assert.Equal(1, At("Player").y, 3);
+		CharacterMoveController.rotate = -1;
+		Program.Start();
+		Run(10, "right");
+		Assert.Equal(-1.2, At("Player").x, 2);
+		Run(1, "up");
+		Assert.True(At("Player").y > 1.1);
+		Run(60);
+		Assert.Equal(1, At("Player").y, 3);
+	}
+
+	[Fact]
+	public void PushesBodyWalkedIntoAndPressesBodyLandedOn() {
+		Run(100, "right");
+		Assert.False(Get("mouvant").rigidbody.isKinematic);
+		Assert.True(At("mouvant").x > 10);
+		Program.Start();
+		Get("Player").transform.position = new Vector3(8.5f, 3, 0);
+		CharacterController controller = Get("Player").GetComponent<CharacterController>();
+		for (int i = 0; i < 30 && !controller.isGrounded; i++) Run(1, "right");
+		Assert.Equal(2, At("Player").y, 3);
+		Assert.True(Get("mouvant").rigidbody.velocity.y < 0);
+		Assert.Equal(0, Get("mouvant").rigidbody.velocity.x);
+	}
+
+	[Fact]
+	public void BonusScoresOnceAndObstacleCostsLifeEachStep() {
+		Run(50, "right");
+		Assert.False(Get("Bonus").activeSelf);
+		Assert.Equal(10, TimeShiftingScript.Score);
+		int life = TimeShiftingScript.Life;
+		Run(5);
+		Assert.Equal(life - 5, TimeShiftingScript.Life);
+	}
+
+	[Fact]
+	public void PitDeactivatesWhatFallsIn() {
+		Run(60, "left");
+		Assert.False(Get("Player").activeSelf);
+	}
+
+	[Fact]
 	public void HudShowsValuesAndButtonReloadsLevel() {
 		Run(20, "right");
 		Assert.Equal(new[] { "Life =100", "Score =10", "Time Usable =0.4", "Time Used =0" }, GUI.labels);
