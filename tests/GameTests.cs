@@ -82,4 +82,37 @@ public class GameTests {
 		Run(50, "right");
 		Assert.InRange(At("Main Camera").x, -4.9f, At("Player").x - 5.1f);
 	}
+
+	[Fact]
+	public void RewindReplaysBackwardsWhileKeyHeld() {
+		Run(40, "right");
+		Assert.Equal(10, TimeShiftingScript.Score);
+		Run(10, "return");
+		CharacterController controller = Get("Player").GetComponent<CharacterController>();
+		Assert.False(controller.enabled);
+		float used = TimeShiftingScript.TimeUsed, usable = TimeShiftingScript.TimeUsable;
+		Run(35, "return");
+		Assert.True(TimeShiftingScript.TimeUsed > used && TimeShiftingScript.TimeUsable < usable);
+		Assert.Equal(0, TimeShiftingScript.Score);
+		Assert.True(Get("Bonus").activeSelf);
+		Assert.InRange(At("Player").x, 0, 0.5f);
+		Run(10, "right");
+		Assert.True(controller.enabled);
+		Assert.True(At("Player").x > 1);
+	}
+
+	[Fact]
+	public void ReleaseRestoresRecordedBodyAndBufferHoldsFiveSeconds() {
+		Run(100, "right");
+		Run(5, "return");
+		Run(1);
+		Rigidbody body = Get("mouvant").rigidbody;
+		Assert.False(body.isKinematic);
+		Assert.True(body.velocity.x > 0);
+		Run(60, "return");
+		Run(1);
+		Assert.True(body.isKinematic);
+		Run(300);
+		Assert.Equal(5, TimeShiftingScript.TimeUsable);
+	}
 }
