@@ -14,10 +14,10 @@ public class SmoothFollow2D : MonoBehaviour {
     void Update() {	
 		// Only x follows the target, trailing it by 5 units. velocity.x keeps the SmoothDamp state
 		// between frames.
-		float pZ = Mathf.SmoothDamp(thisTransform.position.x, target.position.x-5, ref velocity.x, smoothTime);
+		float newX = Mathf.SmoothDamp(thisTransform.position.x, target.position.x-5, ref velocity.x, smoothTime);
 		
 		Vector3 position = thisTransform.position;
-		position.x = pZ;
+		position.x = newX;
         thisTransform.position = position;
     }
 }
