@@ -103,7 +103,7 @@ public class TimeShiftingScript : MonoBehaviour {
 			}
 			else
 			{
-				ObjectPosVel[i, (int)time, 1] = new Vector3(0,0,0);
+				ObjectPosVel[i, (int)time, 1] = Vector3.zero;
 				// An object without a rigidbody is recorded as kinematic with zero velocity, so
 				// StopReturns leaves it unmoved.
 				ObjectKinematicActive[i, (int)time, 0] = true;
